@@ -2,18 +2,6 @@ using System;
 using UnityEngine;
 
 
-public enum ChallengeType
-{
-    BACKFLIP_INARROW = 0,
-    BACKFLIP_MONKEY_BARS = 1,
-    BACKFLIP_BUTTERFLYS = 2,
-    FULL_ROTATIONS = 3,
-    GROUND_POUND_N_TIMES = 4,
-    TOTAL_ALTITUDE = 5,
-    TOTAL_BACKFLIPS = 6,
-    PERFECT_DIVE = 7,
-    HIT_DRONES = 8,
-}
 [Serializable]
 public class Challenge {
     [SerializeField]

@@ -63,7 +63,7 @@ public class UpgradeSystem : MonoBehaviour
         Transform upgradeContainer = upgrades.transform.GetChild(i);
         // A separate copy is captured by the click handler.
         int idx = i;
-        Button button = upgradeContainer.GetComponentInChildren<Button>();
+        Button button = upgradeContainer.GetComponentInChildren<Button>(true);
         // Clears handlers from earlier refreshes so one click buys only one level.
         button.onClick.RemoveAllListeners();
         button.onClick.AddListener(delegate () { onButtonClicked(idx, cost); });
