@@ -20,6 +20,8 @@ public abstract class GameTest : IDisposable
 
     protected GameTest()
     {
+        Engine.RegisterScene(-1, () => { });
+        Load(-1);
         PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "dive-test-prefs.txt");
         PlayerPrefs.DeleteAll();
         PlayerPrefs.Save();
