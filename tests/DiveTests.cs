@@ -53,7 +53,7 @@ public class DiveTests : GameTest
         Assert.Equal(105, angle, 1);
 
         Scenes.autoWater = false;
-        LoadDive();
+        LoadSkippingTutorial();
         Frames(10, true);
         Assert.Equal(25, angle, 1);
     }
@@ -104,9 +104,7 @@ public class DiveTests : GameTest
 
         Leap(84);
         Assert.Equal("Perfect Dive↓", Text("DiveText"));
-        Scenes.autoSpin = false;
-        PlayerPrefs.SetFloat("maxHeigthRecord", 41);
-        LoadDive();
+        LoadSkippingTutorial();
         body.rotation = 80;
         Until(() => y > player.waterHeigth);
         Frames(84, true);
@@ -175,9 +173,7 @@ public class DiveTests : GameTest
         Assert.NotNull(Object("NewChallengeBanner"));
         Assert.NotNull(Object("GameUI"));
 
-        Scenes.autoSpin = false;
-        PlayerPrefs.SetFloat("maxHeigthRecord", 41);
-        Load(1);
+        LoadSkippingTutorial();
         Frames(1);
         Assert.NotNull(Object("GameUI"));
     }

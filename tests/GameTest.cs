@@ -97,15 +97,21 @@ public abstract class GameTest : IDisposable
         Until(() => y > player.waterHeigth);
     }
 
+    /// <summary>With autoSpin off and a record above 40, the dive skips its tutorial.</summary>
+    protected static void LoadSkippingTutorial()
+    {
+        Scenes.autoSpin = false;
+        PlayerPrefs.SetFloat("maxHeigthRecord", 41);
+        LoadDive();
+    }
+
     /// <summary>
     /// With autoSpin off and a record above 40 (no tutorial), the Player leaves the water at 80°,
     /// holds for spinFrames at the top of the leap, and enters the water again.
     /// </summary>
-    protected static void Leap(int spinFrames, float record = 41)
+    protected static void Leap(int spinFrames)
     {
-        Scenes.autoSpin = false;
-        PlayerPrefs.SetFloat("maxHeigthRecord", record);
-        LoadDive();
+        LoadSkippingTutorial();
         body.rotation = 80;
         Until(() => y > player.waterHeigth);
         Frames(spinFrames, true);
