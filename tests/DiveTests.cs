@@ -47,9 +47,10 @@ public class DiveTests : GameTest
     [Fact]
     public void WithoutAutoSpinHoldingSpinsInTheAirAndWithoutAutoWaterAnywhere()
     {
-        Leap(10);
-        Assert.Equal(105, angle, 1);
+        LoadSkippingTutorial();
         Frames(10, true);
+        Assert.Equal(0, angle);
+        Leap(10);
         Assert.Equal(105, angle, 1);
 
         Scenes.autoWater = false;

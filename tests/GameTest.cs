@@ -57,7 +57,8 @@ public abstract class GameTest : IDisposable
 
     protected static void Click(string name)
     {
-        Object(name).GetComponent<Button>().onClick.Invoke();
+        Button button = Object(name).GetComponent<Button>();
+        if (button.interactable) button.onClick.Invoke();
         Engine.Frame();
     }
 

@@ -51,7 +51,7 @@ namespace UnityEngine
             }
             copy.transform.position = position;
             copy.transform.localRotation = rotation;
-            Engine.Enter(copy);
+            Engine.Awaken(copy);
             return copy;
         }
     }
