@@ -20,7 +20,10 @@ public class DiveTests : GameTest
         Assert.Equal(1, Count("haptic LightImpact"));
         body.rotation = 280;
         Until(() => y < player.waterHeigth);
-        Frames(60 * 4 + 40);
+        float boosted = Speed();
+        Frames(60);
+        Assert.Equal(boosted - 0.06f, Speed(), 3);
+        Frames(60 * 3 + 40);
         Assert.Equal(80 + player.maxHeigth / 5, angle, 1);
     }
 
