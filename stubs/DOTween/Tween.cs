@@ -55,10 +55,10 @@ namespace DG.Tweening
                 onStart?.Invoke();
             }
             elapsed += dt;
-            bool over = loops >= 0 && elapsed >= duration * loops;
+            bool done = duration <= 0 || loops >= 0 && elapsed >= duration * loops;
             float t;
             int loop;
-            if (duration <= 0 || over)
+            if (done)
             {
                 loop = Math.Max(loops, 1) - 1;
                 t = 1;
@@ -73,8 +73,8 @@ namespace DG.Tweening
             var value = new float[from.Length];
             for (int i = 0; i < value.Length; i++) value[i] = from[i] + (to[i] - from[i]) * k;
             set(value);
-            if (over || duration <= 0) onComplete?.Invoke();
-            return !(over || duration <= 0);
+            if (done) onComplete?.Invoke();
+            return !done;
         }
 
         float Eased(float t)

@@ -76,7 +76,6 @@ namespace UnityEngine
         }
 
         public GameObject gameObject => this;
-        internal override bool alive => !destroyed;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
@@ -89,13 +88,17 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            Component c = Add(type);
+            Engine.Awaken(this);
+            return c;
+        }
+
+        /// <summary>Adds the component without waking it; Instantiate wakes the whole copy at once.</summary>
+        Component Add(Type type)
+        {
             var c = (Component)Activator.CreateInstance(type);
             Attach(c);
-            if (c is MonoBehaviour b)
-            {
-                Engine.behaviours.Add(b);
-                Engine.Awaken(this);
-            }
+            if (c is MonoBehaviour b) Engine.behaviours.Add(b);
             return c;
         }
 
@@ -149,7 +152,7 @@ namespace UnityEngine
         }
 
         /// <summary>The first active object of that name in the scene.</summary>
-        public static GameObject Find(string name) => Engine.objects.Find(o => o.name == name && o.activeInHierarchy && o.alive);
+        public static GameObject Find(string name) => Engine.objects.Find(o => o.name == name && o.activeInHierarchy);
 
         internal GameObject Copy(Transform parent, Dictionary<Object, Object> map)
         {
@@ -162,18 +165,10 @@ namespace UnityEngine
             copy.transform.localScale = transform.localScale;
             foreach (Component c in components)
             {
-                if (!(c is Transform)) map[c] = copy.AddComponentUnawake(c.GetType());
+                if (!(c is Transform)) map[c] = copy.Add(c.GetType());
             }
             foreach (Transform child in transform.children) child.gameObject.Copy(copy.transform, map);
             return copy;
-        }
-
-        Component AddComponentUnawake(Type type)
-        {
-            var c = (Component)Activator.CreateInstance(type);
-            Attach(c);
-            if (c is MonoBehaviour b) Engine.behaviours.Add(b);
-            return c;
         }
     }
 
