@@ -35,11 +35,11 @@ public static class Scenes
         canvas.GetComponent<CanvasScaler>().referenceResolution = new Vector2(1080, 1920);
 
         GameObject player = Make("Player", null, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Player));
-        player.transform.position = new Vector3(0, -10, 0);
         Make("Body", player, typeof(SpriteRenderer));
         Make("AirTrail", player, typeof(TrailRenderer));
         Make("WaterTrail", player, typeof(TrailRenderer));
         Make("Character", player, typeof(Rigidbody2D), typeof(SpriteRenderer)).GetComponent<Rigidbody2D>().simulated = false;
+        player.transform.position = new Vector3(0, -10, 0);
 
         Player p = player.GetComponent<Player>();
         p.autoSpin = autoSpin;

@@ -138,6 +138,7 @@ public class DiveTests : GameTest
     {
         SecondLeap();
         Until(() => y < player.waterHeigth + 1 && body.velocity.y < 0);
+        Assert.Equal(Object("Player").transform.position, Object("Character").transform.position);
         body.rotation = 180;
         GoldSystem.instance.changeGold(20);
         Until(() => Object("GameEndedScreen") != null);
@@ -158,7 +159,7 @@ public class DiveTests : GameTest
         Player old = player;
         int presses = Count("sound ButtonPress");
         Click("RestartButton");
-        Assert.Equal(presses + 1, Count("sound ButtonPress"));
+        Assert.Equal(presses + 2, Count("sound ButtonPress")); // the press, then the new dive's countdown
         Assert.NotSame(old, player);
     }
 
@@ -187,7 +188,6 @@ public class DiveTests : GameTest
     {
         Load(1);
         player.needShowTutorial = false;
-        Frames(1);
         Assert.Equal("3", Text("CountDown"));
         Assert.Equal(2, Sound("ButtonPress").source.pitch);
         Frames(24);

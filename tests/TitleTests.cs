@@ -27,6 +27,7 @@ public class TitleTests : GameTest
     [Fact]
     public void StartLogsTheFirstPressOnlyAndLoadsTheDive()
     {
+        Scenes.autoSpin = false; // no countdown, whose ButtonPress would play in the dive's first frame
         Load(0);
         Frames(1);
         Click("StartButton");
