@@ -179,7 +179,6 @@ public class DiveTests : GameTest
         Assert.NotNull(Object("GameUI"));
 
         LoadSkippingTutorial();
-        Frames(1);
         Assert.NotNull(Object("GameUI"));
     }
 

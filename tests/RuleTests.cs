@@ -8,7 +8,6 @@ public class RuleTests : GameTest
     public void TimingRatingsFollowTheirThresholds()
     {
         LoadSkippingTutorial();
-        Frames(1);
         TimmingBar bar = Object("TimingBar").GetComponent<TimmingBar>();
         Image ring = bar.GetComponent<Image>();
         string[] ratings = { "INSANE!", "PERFECT!", "GREAT!", "GOOD!", "OK!", "MEH!" };
@@ -64,12 +63,10 @@ public class RuleTests : GameTest
         PlayerPrefs.SetInt("Challenge_TOTAL_ALTITUDE", 5);
         PlayerPrefs.SetInt("TOTAL_ALTITUDE", 40);
         Load(0);
-        Frames(1);
         Assert.Equal("NEW CHALLENGE\nClimb 300 m in total", Text("NewChallengeText"));
         Assert.Equal("40/300", Text("NewChallengeProgress"));
 
         LoadSkippingTutorial();
-        Frames(1);
         Teleport("Player", 0, 20);
         Frames(1);
         Assert.Equal(PlayerPrefs.GetInt("TOTAL_ALTITUDE") + "/300", Text("NewChallengeBannerText1"));
@@ -77,7 +74,6 @@ public class RuleTests : GameTest
 
         PlayerPrefs.SetInt("Current_Challenge", 0);
         Load(0);
-        Frames(1);
         Assert.Null(Object("NewChallengeProgress"));
     }
 
@@ -87,7 +83,6 @@ public class RuleTests : GameTest
         PlayerPrefs.SetInt("UPGRADE_LEVEL_3", 2);
         PlayerPrefs.SetInt("GoldAmount", 12);
         Load(0);
-        Frames(1);
         Assert.True(Object("SpeedButton").GetComponent<Button>().interactable);
         Assert.False(Object("GoldButton").GetComponent<Button>().interactable);
         Assert.False(Object("FuelButton").GetComponent<Button>().interactable);
@@ -100,7 +95,6 @@ public class RuleTests : GameTest
     public void MusicMixFollowsTheAltitude()
     {
         LoadDive();
-        Frames(1);
         float[] heights = { -10.5f, 20.5f, 100.5f };
         float[,] mix = { { 0.5f, 0.05f, 0 }, { 0, 0.1f, 0 }, { 0, 0.05f, 0.5f } };
         for (int i = 0; i < heights.Length; i++)

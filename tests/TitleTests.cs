@@ -29,12 +29,10 @@ public class TitleTests : GameTest
     {
         Scenes.autoSpin = false; // no countdown, whose ButtonPress would play in the dive's first frame
         Load(0);
-        Frames(1);
         Click("StartButton");
         Assert.Equal(1, Count("sound ButtonPress"));
         Assert.NotNull(Object("Player"));
         Load(0);
-        Frames(1);
         Click("StartButton");
         Assert.Equal(1, Count("FB event startPressed"));
         Assert.Equal(1, PlayerPrefs.GetInt("startPressed"));
@@ -48,7 +46,6 @@ public class TitleTests : GameTest
         PlayerPrefs.SetInt("REDEEEM_LAST_CHALLENGE", 1);
         PlayerPrefs.SetInt("TOTAL_ALTITUDE", 70);
         Load(0);
-        Frames(1);
         Assert.Equal("CHALLENGE COMPLETE\nSwim 100 m under water", Text("ChallengeCompletedText"));
         Assert.Equal("+15", Text("Reward"));
 
@@ -80,7 +77,6 @@ public class TitleTests : GameTest
     public void UpgradePanelShowsOnceGoldPassesTenAndBuysLevels()
     {
         Load(0);
-        Frames(1);
         Assert.Null(Object("Upgrades"));
         GoldSystem.instance.changeGold(30);
         UpgradeSystem.instance.UpdateInterface();

@@ -25,7 +25,6 @@ public class WorldTests : GameTest
     public void TimingBarDrainsOnAGoodDescentAndRatesWhereItStops()
     {
         LoadSkippingTutorial();
-        Frames(1);
         Teleport("Player", 0, 60);
         body.velocity = new Vector2(0, 0);
         body.rotation = 280;
