@@ -78,8 +78,9 @@ public class ChallengeSystem : MonoBehaviour
             });
         }
 
-        // Text index 1 is the progress counter, and index 0 is the description.
-        newChallenge.GetComponentsInChildren<Text>()[1].text = currentChallenge.getCurrentAmount() + "/" + currentChallenge.getTaskAmount();
+        // Text index 1 is the progress counter, and index 0 is the description; inactive ones are
+        // included, since the banner is hidden once the challenge is completed or closed.
+        newChallenge.GetComponentsInChildren<Text>(true)[1].text = currentChallenge.getCurrentAmount() + "/" + currentChallenge.getTaskAmount();
     }
 
     private void checkRedeem()

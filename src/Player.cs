@@ -157,18 +157,18 @@ public class Player : MonoBehaviour {
                 needShowTutorialAir = false;
                 onTutorialEnd();
             }
-
-            totalHeigth = PlayerPrefs.GetInt("TOTAL_ALTITUDE", 0);
-            totalSpins = PlayerPrefs.GetInt("TOTAL_BACKFLIPS", 0);
-            totalPerfectDives = PlayerPrefs.GetInt("PERFECT_DIVE", 0);
-            dronesHit = PlayerPrefs.GetInt(ChallengeType.HIT_DRONES.ToString(), 0);
-
-            // Upgrade levels are turned into fractions. Example: level 3 with a ratio of 10 gives
-            // 0.3, which is 30% more speed.
-            speedUpgrade = PlayerPrefs.GetInt("UPGRADE_LEVEL_" + 0, 0) * UpgradeSystem.instance.ratios[0] / 100f;
-            accUpgrade = PlayerPrefs.GetInt("UPGRADE_LEVEL_" + 1, 0) * UpgradeSystem.instance.ratios[1] / 100f;
-            goldUpgrade = PlayerPrefs.GetInt("UPGRADE_LEVEL_" + 2, 0) * UpgradeSystem.instance.ratios[2] / 100f;
         }
+
+        totalHeigth = PlayerPrefs.GetInt("TOTAL_ALTITUDE", 0);
+        totalSpins = PlayerPrefs.GetInt("TOTAL_BACKFLIPS", 0);
+        totalPerfectDives = PlayerPrefs.GetInt("PERFECT_DIVE", 0);
+        dronesHit = PlayerPrefs.GetInt(ChallengeType.HIT_DRONES.ToString(), 0);
+
+        // Upgrade levels are turned into fractions. Example: level 3 with a ratio of 10 gives
+        // 0.3, which is 30% more speed.
+        speedUpgrade = PlayerPrefs.GetInt("UPGRADE_LEVEL_" + 0, 0) * UpgradeSystem.instance.ratios[0] / 100f;
+        accUpgrade = PlayerPrefs.GetInt("UPGRADE_LEVEL_" + 1, 0) * UpgradeSystem.instance.ratios[1] / 100f;
+        goldUpgrade = PlayerPrefs.GetInt("UPGRADE_LEVEL_" + 2, 0) * UpgradeSystem.instance.ratios[2] / 100f;
     }
 
     private void startGame() {
@@ -415,8 +415,8 @@ public class Player : MonoBehaviour {
             }
 
             // Underwater the velocity is set every frame from the facing direction, so physics
-            // forces do not build up while swimming.
-            rb.velocity = transform.up * floatation + transform.right * finalSpeed;
+            // forces do not build up while swimming; after death it keeps what die() gave it.
+            if (!gameEnded) rb.velocity = transform.up * floatation + transform.right * finalSpeed;
             acc = Mathf.Max(0, acc - waterDesaceleration);
         }
 
@@ -458,12 +458,13 @@ public class Player : MonoBehaviour {
                                 float angle = Math.Abs(inAngle.eulerAngles.z - outAngle);
 
                                 // Same height scaling as checkAngle, but here the ok window
-                                // interpolates from Init toward End by the ratio. Example:
-                                // maxHeigth 100 gives 30 + (5 - 30) * 0.5 = 17.5 degrees.
+                                // interpolates from End toward Init by the ratio, so it is Init
+                                // at height 0 and narrows to End. Example: maxHeigth 100 gives
+                                // 5 + (30 - 5) * 0.5 = 17.5 degrees.
                                 float dinamicOkDiferenceCorrection = Mathf.Max(maxAngleDiferenceHeigth - maxHeigth, 1);
                                 float dinamicOkDiferenceRatio = dinamicOkDiferenceCorrection / maxAngleDiferenceHeigth;
 
-                                float dinamicOkDifer = okAngleDiferenceInit + (okAngleDiferenceEnd - okAngleDiferenceInit) * dinamicOkDiferenceRatio;
+                                float dinamicOkDifer = okAngleDiferenceEnd + (okAngleDiferenceInit - okAngleDiferenceEnd) * dinamicOkDiferenceRatio;
 
                                 if (angle >= dinamicOkDifer)
                                 {

@@ -54,13 +54,14 @@ public class SoundMananger : MonoBehaviour
 
     public void Play(string name, float pitch = 1f)
     {
-        // Array.Find returns null for an unknown name, so the next line throws on a misspelled
-        // name.
+        // Array.Find returns null for an unknown name, which plays nothing.
         Sound s = Array.Find(sounds, sound => sound.name == name);
+        if (s == null) return;
         // The pitch persists on the Sound, so the next Play without a pitch argument resets it to
-        // 1.
+        // 1. A one-shot also ends a loop that PlayLoop left on this source.
         s.pitch = pitch;
         s.source.pitch = pitch;
+        s.source.loop = false;
         s.source.Play();
     }
 

@@ -41,7 +41,7 @@ public class DiveTests : GameTest
         Assert.Equal(start + 25, angle, 1);
 
         SecondLeap();
-        Until(() => Math.Abs(angle - (360 - player.outAngle)) < 2);
+        Until(() => Math.Abs(angle - (360 - player.outAngle - 15)) < 2); // 15° off: inside a low leap's wide window
         Frames(1, true);
         Assert.Null(Object("Oops"));
         Assert.Equal(3, player.rotationSpeed);

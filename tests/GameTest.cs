@@ -11,12 +11,14 @@ using Xunit;
 
 /// <summary>
 /// Each test starts as a fresh launch: its own cleared PlayerPrefs file, time running, the finger
-/// up and the analytics SDK not yet initialized; what the game prints is kept in output.
+/// up and the analytics SDK not yet initialized; what the game prints is kept in output, and its
+/// logs and exceptions in errors.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
     protected readonly StringWriter output = new StringWriter();
-    readonly TextWriter console = Console.Out;
+    protected readonly StringWriter errors = new StringWriter();
+    readonly TextWriter console = Console.Out, errorConsole = Console.Error;
 
     protected GameTest()
     {
@@ -31,9 +33,14 @@ public abstract class GameTest : IDisposable
         Scenes.autoSpin = Scenes.autoWater = true;
         Scenes.Register();
         Console.SetOut(output);
+        Console.SetError(errors);
     }
 
-    public void Dispose() => Console.SetOut(console);
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        Console.SetError(errorConsole);
+    }
 
     protected static void Load(int scene)
     {

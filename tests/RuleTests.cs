@@ -72,6 +72,11 @@ public class RuleTests : GameTest
         Assert.Equal(PlayerPrefs.GetInt("TOTAL_ALTITUDE") + "/300", Text("NewChallengeBannerText1"));
         Assert.InRange(PlayerPrefs.GetInt("TOTAL_ALTITUDE"), 60, 80);
 
+        Scenes.autoSpin = true;
+        int saved = PlayerPrefs.GetInt("TOTAL_ALTITUDE");
+        SecondLeap();
+        Assert.True(PlayerPrefs.GetInt("TOTAL_ALTITUDE") > saved);
+
         PlayerPrefs.SetInt("Current_Challenge", 0);
         Load(0);
         Assert.Null(Object("NewChallengeProgress"));

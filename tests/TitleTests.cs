@@ -92,10 +92,13 @@ public class TitleTests : GameTest
         UpgradeSystem.instance.UpdateInterface();
         Assert.NotNull(Object("Upgrades"));
 
-        Scenes.autoSpin = false;
-        Load(1);
-        Frames(2);
-        Assert.Equal(20.5f * 1.1f, body.velocity.x, 3);
+        foreach (bool autoSpin in new[] { true, false })
+        {
+            Scenes.autoSpin = autoSpin;
+            Load(1);
+            Frames(2);
+            Assert.Equal(20.5f * 1.1f, body.velocity.x, 3);
+        }
     }
 
     [Fact]
@@ -107,5 +110,7 @@ public class TitleTests : GameTest
         Assert.Equal(1.5f, Sound("Coin").source.pitch);
         Assert.Equal(1, Count("sound Coin"));
         Assert.True(SoundMananger.instance.PlayLoop("Death").source.loop);
+        SoundMananger.instance.Play("Death");
+        Assert.False(Sound("Death").source.loop);
     }
 }

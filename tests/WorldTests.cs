@@ -19,6 +19,7 @@ public class WorldTests : GameTest
         Assert.Equal("Reach 25 m high", Text("ChallengeCompleteSmallText0"));
         PlayerPrefs.path = PlayerPrefs.path;
         Assert.Equal(1, PlayerPrefs.GetInt("REDEEEM_LAST_CHALLENGE"));
+        Assert.DoesNotContain("Exception", errors.ToString());
     }
 
     [Fact]
@@ -134,5 +135,14 @@ public class WorldTests : GameTest
         Object("airplane").transform.position = Object("Player").transform.position;
         Frames(1);
         Assert.NotNull(Object("GameEndedScreen"));
+
+        LoadSkippingTutorial();
+        Teleport("Player", 0, 5);
+        GameObject airplane = Engine.sceneObjects.First(o => o.name == "airplane");
+        airplane.SetActive(true);
+        airplane.transform.position = Object("Player").transform.position;
+        Frames(60);
+        Assert.NotNull(Object("GameEndedScreen"));
+        Assert.Equal(0, Count("FB event jumpOutOfWaterAgain")); // the dead Player swims no more
     }
 }
