@@ -185,8 +185,7 @@ public class Player : MonoBehaviour {
         rb.gravityScale = 0;
         rb.rotation = 0;
 
-        Transform character = transform.GetChild(3);
-        this.character = character.gameObject;
+        character = transform.GetChild(3).gameObject;
     }
 
     private bool canPlay;
@@ -215,7 +214,7 @@ public class Player : MonoBehaviour {
             }
         }
 
-        if (needShowTutorialAir && outOutWater)
+        if (needShowTutorialAir && outOfWater)
         {
             if (needShowTutorial)
             {
@@ -251,7 +250,7 @@ public class Player : MonoBehaviour {
             }
         }
 
-        if(!needShowTutorialAir && outOutWater)
+        if(!needShowTutorialAir && outOfWater)
         {
             needShowTutorial = false;
             tutorial.SetActive(false);
@@ -282,15 +281,15 @@ public class Player : MonoBehaviour {
             }
         }
 
-        transform.GetChild(1).gameObject.GetComponent<TrailRenderer>().emitting = outOutWater;
-        transform.GetChild(2).gameObject.GetComponent<TrailRenderer>().emitting = !outOutWater;
+        transform.GetChild(1).gameObject.GetComponent<TrailRenderer>().emitting = outOfWater;
+        transform.GetChild(2).gameObject.GetComponent<TrailRenderer>().emitting = !outOfWater;
 
         if (transform.position.y > waterHeigth) 
         {
             rb.gravityScale = airGravity;
             rb.drag = 0;
             
-            if (!outOutWater)
+            if (!outOfWater)
             {
                 if (firstDive)
                 {
@@ -329,7 +328,7 @@ public class Player : MonoBehaviour {
             {
                 if(spins > lastSpins) 
                 {
-                    GameObject msg = Instantiate(backflipTooltip, new Vector3(transform.position.x - 0.9f, transform.position.y + 1.3f, 0), new Quaternion());
+                    Instantiate(backflipTooltip, new Vector3(transform.position.x - 0.9f, transform.position.y + 1.3f, 0), new Quaternion());
                     SoundMananger.instance.Play("Backflip", 0.9f + 0.1f * spins);
                     
                     // The upgrade adds a quarter of its ratio on top of the base reward,
@@ -341,12 +340,12 @@ public class Player : MonoBehaviour {
 
             }
 
-            outOutWater = true;
+            outOfWater = true;
         }
         else 
         {
             
-            if (outOutWater)
+            if (outOfWater)
             { 
                 autoSpinRightAngle = false;
 
@@ -354,8 +353,7 @@ public class Player : MonoBehaviour {
                 {
                     // checkAngle must run first, because on death it ends the run and the rest of
                     // the water-entry scoring has to be skipped for that frame.
-                    bool deah = checkAngle();
-                    if (deah)
+                    if (checkAngle())
                     {
                         return;
                     }
@@ -398,7 +396,7 @@ public class Player : MonoBehaviour {
                 lastJumpMaxHeigth = 0;
             }
 
-            outOutWater = false;
+            outOfWater = false;
             rb.gravityScale = 0f;
             rb.drag = 1;
 
@@ -440,7 +438,7 @@ public class Player : MonoBehaviour {
         if (autoWater)
         {
             // Sprint to make the decision
-            if (outOutWater)
+            if (outOfWater)
             {
                 if (autoSpin)
                 {
@@ -464,9 +462,9 @@ public class Player : MonoBehaviour {
                                 float dinamicOkDiferenceCorrection = Mathf.Max(maxAngleDiferenceHeigth - maxHeigth, 1);
                                 float dinamicOkDiferenceRatio = dinamicOkDiferenceCorrection / maxAngleDiferenceHeigth;
 
-                                float dinamicOkDifer = okAngleDiferenceEnd + (okAngleDiferenceInit - okAngleDiferenceEnd) * dinamicOkDiferenceRatio;
+                                float dinamicOkDiference = okAngleDiferenceEnd + (okAngleDiferenceInit - okAngleDiferenceEnd) * dinamicOkDiferenceRatio;
 
-                                if (angle >= dinamicOkDifer)
+                                if (angle >= dinamicOkDiference)
                                 {
                                     
                                         greatPlace.GetComponent<Image>().color = Color.red;
@@ -561,10 +559,10 @@ public class Player : MonoBehaviour {
                 challenge.setCurrentAmount(lastSpins);
                 break;
             case ChallengeType.TOTAL_ALTITUDE:
-                int ttotalHeigth = (int)totalHeigth;
-                challenge.setCurrentAmount(ttotalHeigth);
+                int totalAltitude = (int)totalHeigth;
+                challenge.setCurrentAmount(totalAltitude);
                 
-                PlayerPrefs.SetInt("TOTAL_ALTITUDE", ttotalHeigth);
+                PlayerPrefs.SetInt("TOTAL_ALTITUDE", totalAltitude);
                 break;
             case ChallengeType.TOTAL_BACKFLIPS:
                 challenge.setCurrentAmount(totalSpins);
@@ -775,7 +773,6 @@ public class Player : MonoBehaviour {
     void updateDebugData()
     {
         angleText.text = string.Empty + transform.localEulerAngles.z.ToString("F");
-        Quaternion inAngle = new Quaternion(outAngle2.x, -outAngle2.y, -outAngle2.z, outAngle2.w);
 
         //record heigth logic
         if (transform.position.y > maxHeigth)
@@ -819,21 +816,21 @@ public class Player : MonoBehaviour {
         // The ratio falls from 1 at height 0 toward 1/maxAngleDiferenceHeigth at and above that
         // height, because the max with 1 keeps it from ever reaching zero, so the allowed angle
         // tiers narrow as the run climbs higher.
-        float dinamicOkDiferenceCorrection = Mathf.Max(maxAngleDiferenceHeigth - maxHeigth, 1);
-        float dinamicPerfectDiferenceRatio = dinamicOkDiferenceCorrection / maxAngleDiferenceHeigth;
-        float dinamicPerfectDiferenceInit = Mathf.Max(perfectAngleDiferenceInit * dinamicPerfectDiferenceRatio, perfectAngleDiferenceEnd);
-        float dinamicOkDiferenceEnd = Mathf.Max(okAngleDiferenceInit * dinamicPerfectDiferenceRatio, okAngleDiferenceEnd);
+        float dinamicDiferenceCorrection = Mathf.Max(maxAngleDiferenceHeigth - maxHeigth, 1);
+        float dinamicDiferenceRatio = dinamicDiferenceCorrection / maxAngleDiferenceHeigth;
+        float dinamicPerfectDiference = Mathf.Max(perfectAngleDiferenceInit * dinamicDiferenceRatio, perfectAngleDiferenceEnd);
+        float dinamicOkDiference = Mathf.Max(okAngleDiferenceInit * dinamicDiferenceRatio, okAngleDiferenceEnd);
 
         // The test "angle - w/2 <= w/2" reduces to angle <= w, so each tier accepts differences up
         // to its full width. Example: with maxHeigth 100 and the default 200 scale, the ratio is
         // 0.5, the perfect width is max(15*0.5, 2) = 7.5 and the ok width is max(30*0.5, 5) = 15.
-        if (angle - dinamicPerfectDiferenceInit / 2 <= dinamicPerfectDiferenceInit / 2)
+        if (angle - dinamicPerfectDiference / 2 <= dinamicPerfectDiference / 2)
         {
             showTrickFeedback("Perfect Dive↓", diveText, Color.green);
             acc += perfectAngleSpeedBoost + perfectAngleSpeedBoost * accUpgrade;
             totalPerfectDives++;
         }
-        else if (angle - dinamicOkDiferenceEnd / 2 <= dinamicOkDiferenceEnd / 2)
+        else if (angle - dinamicOkDiference / 2 <= dinamicOkDiference / 2)
         {
             acc += okAngleSpeedBoost;
         }else if (angle - badAngleDiference / 2 <= badAngleDiference / 2)
@@ -908,7 +905,7 @@ public class Player : MonoBehaviour {
         return new Quaternion(transform.localRotation.x, -transform.localRotation.y, -transform.localRotation.z, transform.localRotation.w);
     }
 
-    bool outOutWater;
+    bool outOfWater;
 
     private float lastPosX;
     private float lastPosY;
