@@ -55,7 +55,6 @@ public class ArrowAngleLogic : MonoBehaviour
         Quaternion inAngle = playerScript.getInAngle();
 
         Color c;
-        float t = 1f;
         if(player.GetComponent<Rigidbody2D>().velocity.y > 0) {
             goingUp = true;
         }
@@ -66,12 +65,12 @@ public class ArrowAngleLogic : MonoBehaviour
             float angleDif = Math.Abs(inAngle.eulerAngles.z - playerScript.outAngle);
             // The tolerance shrinks as maxHeigth grows and is floored at the End value. For
             // example, with Init 20, limit height 100, max 60 and End 5: 20*(40/100)=8.
-            float downAngle = Mathf.Max(playerScript.perfectAngleDiferenceInit * (Math.Max(playerScript.maxAngleDiferenceHeigth - playerScript.maxHeigth, 1) / playerScript.maxAngleDiferenceHeigth),  playerScript.perfectAngleDiferenceEnd);
+            float perfectAngle = Mathf.Max(playerScript.perfectAngleDiferenceInit * (Math.Max(playerScript.maxAngleDiferenceHeigth - playerScript.maxHeigth, 1) / playerScript.maxAngleDiferenceHeigth),  playerScript.perfectAngleDiferenceEnd);
 
-            float greenAngle = Mathf.Max(playerScript.okAngleDiferenceInit * (Math.Max(playerScript.maxAngleDiferenceHeigth - playerScript.maxHeigth, 1) / playerScript.maxAngleDiferenceHeigth),  playerScript.okAngleDiferenceEnd);
+            float okAngle = Mathf.Max(playerScript.okAngleDiferenceInit * (Math.Max(playerScript.maxAngleDiferenceHeigth - playerScript.maxHeigth, 1) / playerScript.maxAngleDiferenceHeigth),  playerScript.okAngleDiferenceEnd);
             // a - w/2 <= w/2 is the same as a <= w, so each band accepts differences up to its
             // full width.
-            if(angleDif - downAngle / 2 <= downAngle / 2) {
+            if(angleDif - perfectAngle / 2 <= perfectAngle / 2) {
                 c = Color.green;
                 // enteredGreen makes the haptic fire once per entry into green, and only above the
                 // water.
@@ -91,7 +90,7 @@ public class ArrowAngleLogic : MonoBehaviour
                     Time.timeScale = 0f;
                     playerScript.tutorial.SetActive(true);
                 }
-            } else if (angleDif - greenAngle / 2 <= greenAngle / 2){
+            } else if (angleDif - okAngle / 2 <= okAngle / 2){
                 c = Color.yellow;
                 enteredGreen = false;
             } else if (angleDif - playerScript.badAngleDiference / 2 <= playerScript.badAngleDiference / 2){
@@ -124,7 +123,7 @@ public class ArrowAngleLogic : MonoBehaviour
             }
         }
 
-        c.a = t;
+        c.a = 1f;
         // Below the water the angle feedback is replaced by faded white and any pulse is reset.
         if(player.transform.position.y < playerScript.waterHeigth) {
             c = new Color(255, 255, 255, 0.4f);
