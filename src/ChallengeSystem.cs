@@ -159,7 +159,7 @@ public class ChallengeSystem : MonoBehaviour
             }
             
             if(canvasScaler){
-                return new Vector2((float)Screen.width / canvasScaler.referenceResolution.x, (float)Screen.height / canvasScaler.referenceResolution.y);
+                return new Vector2(Screen.width / canvasScaler.referenceResolution.x, Screen.height / canvasScaler.referenceResolution.y);
             }else{
                 return Vector2.one;
             }

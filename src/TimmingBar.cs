@@ -118,8 +118,7 @@ public class TimmingBar : MonoBehaviour
     public float getTotalTime()
     {
         // Never returns less than minSpeedLimit.
-        float _firstFloorExplosionTime = Mathf.Max(firstFloorExplosionTime - (0.0f * speedIncrementRatio), minSpeedLimit);
-        return _firstFloorExplosionTime;
+        return Mathf.Max(firstFloorExplosionTime - (0.0f * speedIncrementRatio), minSpeedLimit);
     }
 
     public void stopTween()

@@ -50,10 +50,8 @@ public class TitleScreen : MonoBehaviour
         {
             // The callback runs once initialization completes and then reveals the start button.
             FB.Init(delegate () {
-                {
-                    FB.ActivateApp();
-                    startButton.GetComponent<Image>().DOFade(1, 1f);
-                }
+                FB.ActivateApp();
+                startButton.GetComponent<Image>().DOFade(1, 1f);
             });
         }
     }

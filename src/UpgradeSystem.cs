@@ -61,12 +61,10 @@ public class UpgradeSystem : MonoBehaviour
         }
 
         Transform upgradeContainer = upgrades.transform.GetChild(i);
-        // A separate copy is captured by the click handler.
-        int idx = i;
         Button button = upgradeContainer.GetComponentInChildren<Button>(true);
         // Clears handlers from earlier refreshes so one click buys only one level.
         button.onClick.RemoveAllListeners();
-        button.onClick.AddListener(delegate () { onButtonClicked(idx, cost); });
+        button.onClick.AddListener(delegate () { onButtonClicked(i, cost); });
 
         Transform textCost = upgradeContainer.GetChild(0).GetChild(0);
         Transform textRatio = upgradeContainer.GetChild(2);
@@ -76,8 +74,8 @@ public class UpgradeSystem : MonoBehaviour
 
         textCost.GetComponent<Text>().text = string.Empty + cost;
         // With ratios[i] = 5 at level 3 this shows "15%".
-        textRatio.GetComponent<Text>().text = (ratios[i] * (upgradeLevel)).ToString() + "%";
-        textLevel.GetComponent<Text>().text = "[lvl" + (upgradeLevel).ToString() + "]";
+        textRatio.GetComponent<Text>().text = (ratios[i] * upgradeLevel).ToString() + "%";
+        textLevel.GetComponent<Text>().text = "[lvl" + upgradeLevel.ToString() + "]";
     }
 
     void Awake()
