@@ -301,7 +301,6 @@ public class Player : MonoBehaviour {
                 }
 
                 firstDive = false;
-                outAngle2 = new Quaternion(transform.localRotation.x, transform.localRotation.y, transform.localRotation.z, transform.localRotation.w);
     
                 lastRotation = rb.rotation;
                 // rotatedAmount starts at twice the exit angle rather than zero, so a jump that
@@ -795,7 +794,6 @@ public class Player : MonoBehaviour {
 
     [HideInInspector]
     public float outAngle;
-    private Quaternion outAngle2;
 
     private int lastSpins;
     private int totalSpins;
